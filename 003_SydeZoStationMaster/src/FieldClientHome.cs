@@ -1,0 +1,112 @@
+using SydeZo.ClientConnect.Common;
+using SydeZo.ClientConnect.Common.Model;
+using System;
+using System.Diagnostics;
+using System.Windows.Forms;
+
+namespace SydeZo.StationMaster
+{
+    public partial class FieldClientHome : Form
+    {
+        #region Properties and Fields
+        private Process? sydeZoClientClient;
+        private SydeZoUser sydeZoUser { get; set; }
+        #endregion
+        #region cctor
+        public FieldClientHome()
+        {
+            InitializeComponent();
+        }
+        #endregion
+        #region Clients
+        /// <summary>
+        /// Only one child process is tracked per form. While one is held, another click starts
+        /// nothing, even if that process has already exited.
+        /// </summary>
+        private void StartClient_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                if (sydeZoClientClient == null)
+                {
+                    sydeZoClientClient = new Process();
+                    sydeZoClientClient.StartInfo.FileName = System.AppDomain.CurrentDomain.BaseDirectory + "SydeZo.FieldConnect.exe";
+                    sydeZoClientClient.Start();
+                }
+                // The buttons switch even when no new process was started. Settings stays disabled
+                // until the client is stopped.
+                btnStartClient.Enabled = false;
+                btnStopClient.Enabled = true;
+                btnSettings.Enabled = false;
+
+            }
+            catch (System.Exception ex)
+            {
+                MessageBox.Show(ex.Message, this.Text);
+            }
+        }
+
+        private void StopClient_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                StopClient();
+                btnStartClient.Enabled = true;
+                btnStopClient.Enabled = false;
+                btnSettings.Enabled = true;
+            }
+            catch (System.Exception ex)
+            {
+                MessageBox.Show(ex.Message, this.Text);
+            }
+        }
+
+        /// <summary>
+        /// A null field gives HasExited == false as false, so Kill is skipped. Clearing the field
+        /// lets the next start launch a fresh process.
+        /// </summary>
+        private void StopClient()
+        {
+            if (sydeZoClientClient?.HasExited == false)
+                sydeZoClientClient?.Kill();
+            sydeZoClientClient?.Dispose();
+            sydeZoClientClient = null;
+        }
+        #endregion
+        private void btnShowLog_Click(object sender, EventArgs e)
+        {
+            MessageBox.Show("Not implemented!", this.Text);
+
+        }
+
+        /// <summary>
+        /// This form hides while the password dialog is open and closes once it returns, so it is
+        /// not shown again.
+        /// </summary>
+        private void btnSettings_Click(object sender, EventArgs e)
+        {
+            AdminPassword objConnectSetting = new AdminPassword();
+            objConnectSetting.SydeZoUser = sydeZoUser;
+            this.Hide();
+            objConnectSetting.ShowDialog();
+            this.Close();
+        } 
+
+        private void FieldClientHome_Load(object sender, EventArgs e)
+        {
+            sydeZoUser = SydeZoClient.GetCurrentSydeZoUser();
+            // A missing user only brings up the error. The form stays open and the label keeps its
+            // designer text.
+            if (sydeZoUser == null)
+            {
+                MessageBox.Show("Invalid API/User Settings found", "SydeZo Client", MessageBoxButtons.OK, MessageBoxIcon.Error);
+            }
+            else
+            {
+                lblApiConnected.Text = "API : " + sydeZoUser.ApiUrl + " | User : " + sydeZoUser.UserName;
+            }
+            // Stop starts disabled because this form has not launched any process yet.
+            btnStopClient.Enabled = false;
+        }
+    }
+}

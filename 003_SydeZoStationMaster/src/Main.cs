@@ -1,0 +1,67 @@
+using System;
+using System.Diagnostics;
+using System.Windows.Forms;
+
+namespace SydeZo.StationMaster
+{
+    public partial class Main : Form
+    {
+        #region Properties and Fields
+        private Process? sydeZoClientClient;
+        #endregion
+        #region cctor
+        public Main()
+        {
+            InitializeComponent();
+        }
+        #endregion
+        private void Main_Load(object sender, EventArgs e)
+        {
+            
+        }
+        #region Clients
+        /// <summary>
+        /// The same single-process guard applies here, but these buttons are never enabled or
+        /// disabled. Repeated start clicks are ignored while a process is tracked.
+        /// </summary>
+        private void btnStartClient_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                if (sydeZoClientClient == null)
+                {
+                    sydeZoClientClient = new Process();
+                    sydeZoClientClient.StartInfo.FileName = System.AppDomain.CurrentDomain.BaseDirectory + "SydeZo.ClientConnect.exe";
+                    sydeZoClientClient.Start();
+                }
+            }
+            catch (System.Exception ex)
+            {
+                MessageBox.Show(ex.Message, this.Text);
+            }
+        }
+        private void btnStopClient_Click(object sender, EventArgs e)
+        {
+            try
+            {
+                StopClient();
+            }
+            catch (System.Exception ex)
+            {
+                MessageBox.Show(ex.Message, this.Text);
+            }
+        }
+        /// <summary>
+        /// If the process has already exited or was never started, Kill is skipped. The field is
+        /// then cleared so the next start launches a new process.
+        /// </summary>
+        private void StopClient()
+        {
+            if (sydeZoClientClient?.HasExited == false)
+                sydeZoClientClient?.Kill();
+            sydeZoClientClient?.Dispose();
+            sydeZoClientClient = null;
+        }
+        #endregion
+    }
+}

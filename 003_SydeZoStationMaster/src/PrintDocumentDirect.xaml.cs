@@ -1,0 +1,78 @@
+using SydeZo.ClientConnect.Common;
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Forms;
+using FastReport;
+using System.Security.Cryptography;
+using SydeZo.ClientConnect.Common.Model;
+
+namespace SydeZo.StationMaster
+{
+    /// <summary>
+    /// Interaction logic for PrintDocumentDirect.xaml
+    /// </summary>
+    public partial class PrintDocumentDirect : System.Windows.Window
+    {
+        #region Properties and Fields
+        public int VoucherId { get; set; }
+        public string PrintType { get; set; }
+        public string TargetPrinter { get; set; }
+        public bool PrintQualityData { get; set; }
+        public bool IsLineItem { get; set; }
+        #endregion
+
+        #region cctor
+        public PrintDocumentDirect()
+        {
+            InitializeComponent();
+        }
+        #endregion
+
+        #region Methods
+        /// <summary>
+        /// Printing starts as soon as the window loads. Any exception from starting the print job
+        /// is shown in a message box.
+        /// </summary>
+        private void Window_Loaded(object sender, RoutedEventArgs e)
+        {
+            try
+            {
+                string strFileName = @"C:\Users\Demo User\Documents\Voucher2.pdf";
+                Print(strFileName);
+
+            }
+            catch (Exception ex)
+            {
+                System.Windows.MessageBox.Show(ex.Message);
+            }
+        }
+
+        private void Print(string path)
+        {
+            // A missing file does nothing and shows no message.
+            if (System.IO.File.Exists(path))
+            {
+                // Verb "print" only works with UseShellExecute true. The shell then prints through
+                // whichever application is registered for the file type, with its window hidden.
+                var proc = new Process
+                {
+                    StartInfo = new ProcessStartInfo
+                    {
+                        FileName = path,
+                        UseShellExecute = true,
+                        Verb = "print",
+                        CreateNoWindow = true,
+                        WindowStyle = ProcessWindowStyle.Hidden,
+                        WorkingDirectory = Path.GetDirectoryName(path)
+                    }
+                };
+                proc.Start();
+            }
+
+        }
+        #endregion
+    }
+}
