@@ -1,0 +1,7 @@
+namespace SydeZo.Model
+{
+    public class CleaningMethodDTO : BaseDTO
+    {
+        public string MethodName { get; set; }
+    }
+}

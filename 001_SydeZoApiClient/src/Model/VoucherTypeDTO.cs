@@ -1,0 +1,6 @@
+namespace SydeZo.Model
+{
+    public class VoucherTypeDTO : BaseDTO
+    {
+    }
+}
