@@ -40,7 +40,7 @@ namespace SydeZo.FieldConnect
                 {
                     Log.Information("Address: {0}", reply.Address.ToString());
                     Log.Information("RoundTrip time: {0}", reply.RoundtripTime);
-                    Log.Information("Time to live: {0}", reply.Options.Ttl);
+                    Log.Information("Time to live: {0}", reply.Options?.Ttl);
                     // The heartbeat advances only on success, so its age shows how long the device
                     // has been unreachable.
                     this.LastHeartBeat = DateTime.Now;

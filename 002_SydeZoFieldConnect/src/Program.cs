@@ -10,6 +10,7 @@ using SydeZo.ApiClient.Model;
 using SydeZo.ClientConnect.Common;
 using SydeZo.ClientConnect.Common.Model;
 using SydeZo.FieldConnect.Model;
+using AccessToken = SydeZo.ApiClient.Authorization.AccessToken;
 
 namespace SydeZo.FieldConnect
 {
@@ -67,6 +68,7 @@ namespace SydeZo.FieldConnect
                     try
                     {
                         isValidToken = SydeZoClient.RefreshToken(sydeZoUser.ApiUrl, sydeZoUser.UserName, sydeZoUser.Password, sydeZoUser.ClientType, sydeZoUser.StationKey);
+                        if (isValidToken) sydeZoUser = SydeZoClient.GetCurrentSydeZoUser();
                     }
                     catch (Exception excp)
                     {
@@ -120,6 +122,14 @@ namespace SydeZo.FieldConnect
                         {
                             Log.Warning($"There are no Equipments configured for the station");
                         }
+                    }
+
+                    _scaleCOMPort = config["ScaleCOMPort"];
+                    if (!string.IsNullOrEmpty(_scaleCOMPort))
+                    {
+                        _serialScaleAccess = new SerialScaleAccess(_scaleCOMPort);
+                        _serialScaleEnabled = _serialScaleAccess.InitializeScale();
+                        Log.Information($"Serial scale at {_scaleCOMPort} enabled: {_serialScaleEnabled}");
                     }
 
                     _apiUrl = sydeZoUser.ApiUrl;
@@ -176,7 +186,7 @@ namespace SydeZo.FieldConnect
                 {
                     switch (equipment.Type)
                     {
-                        case EquipmentType.WeighBridge:
+                        case EquipmentType.RHEWAVario84:
                             {
                                 try
                                 {
@@ -190,7 +200,7 @@ namespace SydeZo.FieldConnect
 
                                 break;
                             }
-                        case EquipmentType.Camera:
+                        case EquipmentType.HikVisionCamera:
                             try
                             {
                                 InitializeHikVisionCamera(equipment);
