@@ -34,9 +34,11 @@ namespace SydeZo.StationMaster
             btnStopClient = new Button();
             btnStartClient = new Button();
             groupBox2 = new GroupBox();
+            txtLog = new TextBox();
             groupBox3 = new GroupBox();
             lblApiConnected = new Label();
             groupBox1.SuspendLayout();
+            groupBox2.SuspendLayout();
             groupBox3.SuspendLayout();
             SuspendLayout();
             // 
@@ -94,11 +96,22 @@ namespace SydeZo.StationMaster
             // 
             // groupBox2
             // 
+            groupBox2.Controls.Add(txtLog);
             groupBox2.Location = new System.Drawing.Point(256, 5);
             groupBox2.Name = "groupBox2";
             groupBox2.Size = new System.Drawing.Size(532, 379);
             groupBox2.TabIndex = 1;
             groupBox2.TabStop = false;
+            // 
+            // txtLog
+            // 
+            txtLog.Dock = DockStyle.Fill;
+            txtLog.Multiline = true;
+            txtLog.Name = "txtLog";
+            txtLog.ReadOnly = true;
+            txtLog.ScrollBars = ScrollBars.Both;
+            txtLog.TabIndex = 0;
+            txtLog.WordWrap = false;
             // 
             // groupBox3
             // 
@@ -132,6 +145,8 @@ namespace SydeZo.StationMaster
             Text = "FieldClientHome";
             Load += FieldClientHome_Load;
             groupBox1.ResumeLayout(false);
+            groupBox2.ResumeLayout(false);
+            groupBox2.PerformLayout();
             groupBox3.ResumeLayout(false);
             groupBox3.PerformLayout();
             ResumeLayout(false);
@@ -144,6 +159,7 @@ namespace SydeZo.StationMaster
         private Button btnStopClient;
         private Button btnStartClient;
         private GroupBox groupBox2;
+        private TextBox txtLog;
         private Button btnSettings;
         private GroupBox groupBox3;
         private Label lblApiConnected;

@@ -2,6 +2,8 @@ using SydeZo.ClientConnect.Common;
 using SydeZo.ClientConnect.Common.Model;
 using System;
 using System.Diagnostics;
+using System.IO;
+using System.Linq;
 using System.Windows.Forms;
 
 namespace SydeZo.StationMaster
@@ -73,10 +75,26 @@ namespace SydeZo.StationMaster
             sydeZoClientClient = null;
         }
         #endregion
+        /// <summary>
+        /// Shows the newest log of the field client, which writes logs/sydezoclient*.txt in its
+        /// working folder, the one it inherits from this program.
+        /// </summary>
         private void btnShowLog_Click(object sender, EventArgs e)
         {
-            MessageBox.Show("Not implemented!", this.Text);
-
+            var logFolder = new DirectoryInfo("logs");
+            var logFile = logFolder.Exists ? logFolder.GetFiles("sydezoclient*.txt").OrderBy(f => f.LastWriteTime).LastOrDefault() : null;
+            if (logFile == null)
+            {
+                MessageBox.Show("No field client log found", this.Text);
+                return;
+            }
+            // The field client keeps its log open for writing, so it is read with sharing.
+            using (var reader = new StreamReader(new FileStream(logFile.FullName, FileMode.Open, FileAccess.Read, FileShare.ReadWrite)))
+            {
+                txtLog.Text = reader.ReadToEnd();
+            }
+            txtLog.SelectionStart = txtLog.TextLength;
+            txtLog.ScrollToCaret();
         }
 
         /// <summary>

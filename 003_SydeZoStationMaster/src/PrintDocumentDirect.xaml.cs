@@ -1,3 +1,5 @@
+using SydeZo.ApiClient;
+using SydeZo.ApiClient.Authorization;
 using SydeZo.ClientConnect.Common;
 using System;
 using System.Diagnostics;
@@ -5,7 +7,6 @@ using System.IO;
 using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Forms;
-using FastReport;
 using System.Security.Cryptography;
 using SydeZo.ClientConnect.Common.Model;
 
@@ -18,6 +19,7 @@ namespace SydeZo.StationMaster
     {
         #region Properties and Fields
         public int VoucherId { get; set; }
+        public int VoucherProductId { get; set; }
         public string PrintType { get; set; }
         public string TargetPrinter { get; set; }
         public bool PrintQualityData { get; set; }
@@ -40,7 +42,11 @@ namespace SydeZo.StationMaster
         {
             try
             {
-                string strFileName = @"C:\Users\Demo User\Documents\Voucher2.pdf";
+                var sydeZoApiAccess = new SydeZoApiAccess(AppGlobal.SydeZoUser.ApiUrl);
+                var accessToken = new AccessToken() { Token = AppGlobal.SydeZoUser.Token };
+                var voucherPrintout = sydeZoApiAccess.GetVoucherPrintout(accessToken, VoucherId).GetAwaiter().GetResult();
+                string strFileName = Path.Combine(Path.GetTempPath(), $"Voucher{VoucherId}.pdf");
+                File.WriteAllBytes(strFileName, Convert.FromBase64String(voucherPrintout.Content));
                 Print(strFileName);
 
             }

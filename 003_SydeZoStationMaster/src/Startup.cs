@@ -1,6 +1,5 @@
 using SydeZo.ClientConnect.Common;
 using SydeZo.ClientConnect.Common.Model;
-using SydeZo.StationMaster.Common;
 using System;
 using System.ComponentModel;
 using System.Drawing;

@@ -26,9 +26,7 @@ namespace SydeZo.StationMaster.ViewModels
             {
                 if (_pageLoadCommand == null)
                 {
-                    // The can-execute check returns IsBusy itself, so the command reports
-                    // executable only while busy.
-                    _pageLoadCommand = new RelayCommand(param => ExecuteLoadCommand(), param => IsBusy);
+                    _pageLoadCommand = new RelayCommand(param => ExecuteLoadCommand(), param => !IsBusy);
                 }
                 return _pageLoadCommand;
             }
@@ -46,7 +44,7 @@ namespace SydeZo.StationMaster.ViewModels
             {
                 if (_saveCommand == null)
                 {
-                    _saveCommand = new RelayCommand(param => ExecuteSaveCommand(), param => IsBusy);
+                    _saveCommand = new RelayCommand(param => ExecuteSaveCommand(), param => !IsBusy);
                 }
                 return _saveCommand;
             }

@@ -46,7 +46,7 @@ namespace SydeZo.StationMaster.ViewModels
             {
                 if (_pageLoadCommand == null)
                 {
-                    _pageLoadCommand = new RelayCommand(param => ExecuteLoadCommand(), param => IsBusy);
+                    _pageLoadCommand = new RelayCommand(param => ExecuteLoadCommand(), param => !IsBusy);
                 }
                 return _pageLoadCommand;
             }
@@ -59,7 +59,7 @@ namespace SydeZo.StationMaster.ViewModels
             {
                 if (_saveCommand == null)
                 {
-                    _saveCommand = new RelayCommand(param => ExecuteSaveCommand(), param => IsBusy);
+                    _saveCommand = new RelayCommand(param => ExecuteSaveCommand(), param => !IsBusy);
                 }
                 return _saveCommand;
             }
@@ -72,7 +72,7 @@ namespace SydeZo.StationMaster.ViewModels
             {
                 if (_cleaningMethodSelectedCmd == null)
                 {
-                    _cleaningMethodSelectedCmd = new RelayCommand(param => ExecuteCleaningMethodSelectedCommand(), param => IsBusy);
+                    _cleaningMethodSelectedCmd = new RelayCommand(param => ExecuteCleaningMethodSelectedCommand(), param => !IsBusy);
                 }
                 return _cleaningMethodSelectedCmd;
             }

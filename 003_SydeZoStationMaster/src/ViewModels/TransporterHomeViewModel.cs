@@ -31,7 +31,7 @@ namespace SydeZo.StationMaster.ViewModels
             if (sydeZoUser != null)
                 AppGlobal.ClientType = sydeZoUser.ClientType;
 
-            _homeStartCommand = new RelayCommand(param => ExecuteHomeLoadCommand(), param => IsBusy);
+            _homeStartCommand = new RelayCommand(param => ExecuteHomeLoadCommand(), param => !IsBusy);
 
             _serverHeartBeat = DateTime.Now.ToString();
             // 20000 ms keep-alive interval; it only starts once the hub is initialized.
@@ -54,7 +54,7 @@ namespace SydeZo.StationMaster.ViewModels
             {
                 if (_homeStartCommand == null)
                 {
-                    _homeStartCommand = new RelayCommand(param => ExecuteHomeLoadCommand(), param => IsBusy);
+                    _homeStartCommand = new RelayCommand(param => ExecuteHomeLoadCommand(), param => !IsBusy);
                 }
                 return _homeStartCommand;
             }
@@ -99,6 +99,8 @@ namespace SydeZo.StationMaster.ViewModels
                 {
                     Log.Information("CaptureTranporterDriver hub method has been invoked.");
 
+                    System.Windows.Application.Current.Dispatcher.Invoke(() =>
+                    {
                     try
                     {
                         AppGlobal.VoucherTranporter = voucherTransporter;
@@ -118,6 +120,7 @@ namespace SydeZo.StationMaster.ViewModels
                         // Any failure opening the driver window ends the whole application.
                         ShutDown();
                     }
+                    });
                 });
             }
 
@@ -128,6 +131,8 @@ namespace SydeZo.StationMaster.ViewModels
                     Log.Information("CaptureOperatorSignature hub method has been invoked.");
                     AppGlobal.VoucherTranporter = voucherTransporter;
 
+                    System.Windows.Application.Current.Dispatcher.Invoke(() =>
+                    {
                     var operatorSignature = new OperatorSignPad()
                     {
                         VoucherTransporter = voucherTransporter,
@@ -135,6 +140,7 @@ namespace SydeZo.StationMaster.ViewModels
                         Topmost = true
                     };
                     operatorSignature.ShowDialog();
+                    });
                 });
 
                 // Arguments bind by position and type, so the server must send voucher id, product
@@ -142,7 +148,9 @@ namespace SydeZo.StationMaster.ViewModels
                 hubConnection.On<int, int, string, string, string, bool, bool>("PrintOnStation", (voucherid, vproductid, type, clientId, printer, withQualityData, isLineItem) =>
                 {
                     Log.Information("PrintOnStation hub method has been invoked.");
-                    var printPreview = new PrintPreview()
+                    System.Windows.Application.Current.Dispatcher.Invoke(() =>
+                    {
+                    var printPreview = new PrintDocumentDirect()
                     {
                         VoucherId = voucherid,
                         PrintType = type,
@@ -152,6 +160,7 @@ namespace SydeZo.StationMaster.ViewModels
                         VoucherProductId = vproductid
                     };
                     printPreview.ShowDialog();
+                    });
                 });
             }
 
