@@ -1,0 +1,9 @@
+using Xunit;
+
+namespace SydeZo.Tests
+{
+    [CollectionDefinition("Server")]
+    public class ServerCollection : ICollectionFixture<StandInServer>
+    {
+    }
+}
