@@ -3,6 +3,7 @@ using SydeZo.ClientConnect.Common.Model;
 using System;
 using System.ComponentModel;
 using System.Drawing;
+using System.Runtime.CompilerServices;
 using System.Text.Json;
 using System.Windows.Forms;
 
@@ -182,7 +183,7 @@ namespace SydeZo.StationMaster
                         // sent.
                         if (SydeZoClient.RefreshToken(txtApiUrl.Text.Trim(), txtUserName.Text.Trim(), txtPassword.Text.Trim(), cmbClientType.Text, txtStationKey.Text.Trim()))
                         {
-                            var Transporter = new TransporterHome(SydeZoUser);
+                            CreateTransporterHome();
                             MessageBox.Show("Credentials updated successfully. Please re-start the application", "SydeZo Station Master", MessageBoxButtons.OK, MessageBoxIcon.Information);
                             // Ends the process, so the refreshed credentials are only read after a
                             // restart.
@@ -201,6 +202,13 @@ namespace SydeZo.StationMaster
 
 
             }
+        }
+
+        // Kept apart from btnLogin_Click: a method that names a WPF type cannot run where WPF is missing.
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private void CreateTransporterHome()
+        {
+            var Transporter = new TransporterHome(SydeZoUser);
         }
 
         private void Startup_FormClosed(object sender, FormClosedEventArgs e)
