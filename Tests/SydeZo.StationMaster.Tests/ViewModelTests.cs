@@ -47,7 +47,7 @@ namespace SydeZo.StationMaster.Tests
             viewModel.SaveCommand.Execute(null);
 
             Assert.True(viewModel.SavedSuccessfully);
-            Assert.Contains("Transporter data of voucher 42 from station NORTH-1: Agrar Transporte", _server.Output);
+            Assert.True(StandInServer.WaitFor(() => _server.Output.Contains("Transporter data of voucher 42 from station NORTH-1: Agrar Transporte"), 10), _server.Output);
             Assert.Contains("cleaning method 3", _server.Output);
             var printout = new SydeZoApiAccess(_server.ApiUrl).GetVoucherPrintout(_server.Login(), 42).GetAwaiter().GetResult();
             var pdf = Encoding.ASCII.GetString(Convert.FromBase64String(printout.Content));
@@ -64,7 +64,7 @@ namespace SydeZo.StationMaster.Tests
             viewModel.SaveCommand.Execute(null);
 
             Assert.True(viewModel.SavedSuccessfully);
-            Assert.Contains("Operator signature of voucher 43 from station NORTH-1: 8 characters", _server.Output);
+            Assert.True(StandInServer.WaitFor(() => _server.Output.Contains("Operator signature of voucher 43 from station NORTH-1: 8 characters"), 10), _server.Output);
         }
     }
 }

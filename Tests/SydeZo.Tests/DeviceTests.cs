@@ -101,7 +101,7 @@ namespace SydeZo.Tests
             var notification = new ScaleDataNotificationDTO { Id = 77, Weight = 29340m, VorgangsNumber = 27001, StationKey = "NORTH-1", VehicleFrontImage = "AAAA" };
 
             Assert.True(new ApiAccess(_server.ApiUrl).SubmitScaleDataNotification(notification));
-            Assert.Contains("ScaleData 77 from station NORTH-1: weight 29340, VorgangsNumber 27001", _server.Output);
+            Assert.True(StandInServer.WaitFor(() => _server.Output.Contains("ScaleData 77 from station NORTH-1: weight 29340, VorgangsNumber 27001"), 10), _server.Output);
             Assert.False(new ApiAccess("http://127.0.0.1:1").SubmitScaleDataNotification(notification));
         }
     }
