@@ -28,6 +28,7 @@ namespace SydeZo.FieldConnect
         {
             try
             {
+                _httpClient?.Dispose();
                 _httpClient = new HttpClient();
                 _httpClient.BaseAddress = new Uri(this._apiUrl);
                 // Blocking on .Result holds the calling thread until the server answers or the

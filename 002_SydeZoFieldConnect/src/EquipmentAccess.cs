@@ -26,7 +26,7 @@ namespace SydeZo.FieldConnect
             try
             {
                 // Create a new instance of the Ping class
-                Ping pingSender = new Ping();
+                using Ping pingSender = new Ping();
 
                 // Specify the IP address to ping
                 var ip = System.Net.IPAddress.Parse(this.IPAddress);

@@ -45,6 +45,8 @@ namespace SydeZo.FieldConnect
         private static List<EquipmentAccess> equipmentAccessList = null;
         private static List<int> PostedVorgangsNumbers;
         private static bool isValidToken = false;
+        private static Timer? hbTimer;
+        private static Timer? cameraActiveTimer;
         #endregion
 
         private static void Main(string[] args)
@@ -143,8 +145,8 @@ namespace SydeZo.FieldConnect
                     connection.Closed += async (error) =>
                     {
                         // The error argument is null when the connection is closed without an
-                        // error, and reading Message then throws before the try block below.
-                        Log.Error(error.Message);
+                        // error.
+                        Log.Error(error?.Message);
 
                         try
                         {
@@ -315,9 +317,9 @@ namespace SydeZo.FieldConnect
                     if (cameraPosition != null)
                     {
                         var url = equipment.EquipmentProperties.FirstOrDefault(p => p.Name == "CAMERA_URL");
-                        // When CAMERA_URL is missing, FirstOrDefault returns null and reading
-                        // url.Value throws; the outer catch logs it and the camera is not set up.
-                        if (url.Value != null && cameraPosition.Value == "CAMERA_POSITION_FRONT")
+                        // When CAMERA_URL is missing, FirstOrDefault returns null and the camera is
+                        // not set up, with the missing-URL message below.
+                        if (url?.Value != null && cameraPosition.Value == "CAMERA_POSITION_FRONT")
                         {
                             _frontCameraUrl = url.Value;
                             // Front and back cameras each keep one instance; a second camera
@@ -336,7 +338,7 @@ namespace SydeZo.FieldConnect
                                 Log.Fatal($"Failed to initialize Front camera with equipment {equipment.Name}");
                             }
                         }
-                        else if (url.Value != null && cameraPosition.Value == "CAMERA_POSITION_BACK")
+                        else if (url?.Value != null && cameraPosition.Value == "CAMERA_POSITION_BACK")
                         {
                             _backCameraUrl = url.Value;
                             _backCameraAccess = new CameraAccess(_backCameraUrl, false);
@@ -365,7 +367,7 @@ namespace SydeZo.FieldConnect
                 }
                 catch (Exception excp)
                 {
-                    Log.Fatal("Initializiang Equipment(Camera)" + equipment.Name + " failed", excp.Message);
+                    Log.Fatal(excp, "Initializiang Equipment(Camera)" + equipment.Name + " failed");
                 }
             }
             else
@@ -445,25 +447,30 @@ namespace SydeZo.FieldConnect
             {
                 // StartAsync is waited on synchronously, so a failed start throws here (wrapped in
                 // AggregateException) and is caught below, which waits five seconds and recurses;
-                // each failed attempt adds a stack frame until one succeeds.
-                connection.StartAsync().Wait();
+                // each failed attempt adds a stack frame until one succeeds. Both Closed handlers
+                // come here, so a connection that the other one has started is not started again.
+                if (connection.State == HubConnectionState.Disconnected)
+                    connection.StartAsync().Wait();
                 Log.Information("----------------------------------------------");
                 Log.Information(DateTime.Now.ToString() + " : Connection started");
 
                 // Once we have the connection, we can add it to required group
-                connection.InvokeAsync("AddToGroup", station.StationKey);
+                connection.InvokeAsync("AddToGroup", station.StationKey).Wait();
                 Log.Information($"Added to Group {station.StationKey}");
                 GetIPAddress();
 
-                // The timers are held only in locals; they keep firing only while nothing collects
-                // them, and each successful call to TryConnecting starts another pair.
-                var hbTimer = new Timer(KeepAlive, null, 0, 60000);
-                var cameraActiveTimer = new Timer(KeepCamerasActive, null, 0, 20000);
+                // The timers are held in fields so nothing collects them, and are started by the
+                // first connect only; a reconnect keeps them.
+                if (hbTimer == null)
+                {
+                    hbTimer = new Timer(KeepAlive, null, 0, 60000);
+                    cameraActiveTimer = new Timer(KeepCamerasActive, null, 0, 20000);
 
-                // Console.ReadLine blocks this thread so Main does not reach its finally block
-                // while the hub and timers are live; once a line is entered, Main returns, the log
-                // is flushed and closed, and the process ends.
-                var consoleInput = Console.ReadLine();
+                    // Console.ReadLine blocks this thread so Main does not reach its finally
+                    // block while the hub and timers are live; once a line is entered, Main
+                    // returns, the log is flushed and closed, and the process ends.
+                    var consoleInput = Console.ReadLine();
+                }
             }
             catch (Exception ex)
             {
@@ -611,10 +618,8 @@ namespace SydeZo.FieldConnect
                 Log.Fatal(exc.Message);
 
                 var messages = new List<string>();
-                messages.Add(exc.Message);
 
-                // The outer message was already added once above, so it appears twice in the
-                // joined text, followed by each inner exception's message.
+                // The outer message, followed by each inner exception's message.
                 do
                 {
                     messages.Add(exc.Message);
@@ -650,8 +655,7 @@ namespace SydeZo.FieldConnect
                             Log.Information("Accessing Scale Simulation");
                             scaleData = _scaleSimulationAccess.ReadScaleData(typeId);
                         }
-                        _simulatedVorgangsNumber++;
-                        scaleData.VorgangsNummer = _simulatedVorgangsNumber;
+                        scaleData.VorgangsNummer = Interlocked.Increment(ref _simulatedVorgangsNumber);
                         // The one-second pause stands in for the time a real scale takes to
                         // answer.
                         Thread.Sleep(1000);

@@ -18,6 +18,8 @@ namespace SydeZo.FieldConnect
         public decimal CurrentWeight { get; set; }
         SerialPort weighBridgeSerialPort = null;
         private Random random = new Random();
+        private string receivedData = string.Empty;
+        private readonly object weightLock = new object();
 
         public SerialScaleAccess(string weighBridgeCOMPort)
         {
@@ -61,16 +63,25 @@ namespace SydeZo.FieldConnect
         }
 
         /// <summary>
-        /// Runs on a serial port worker thread, so CurrentWeight can change while another thread
-        /// reads it.
+        /// Runs on a serial port worker thread, so CurrentWeight is changed under weightLock,
+        /// which ReadScaleData takes to read it. A frame can come in several pieces: the pieces
+        /// are kept until a line ends, and the text up to the last line end is processed.
         /// </summary>
         private void DataReceivedHandler(
                     object sender,
                     SerialDataReceivedEventArgs e)
         {
             SerialPort sp = (SerialPort)sender;
-            string indata = sp.ReadExisting();
-            ProcessWeightChange(indata);
+            lock (weightLock)
+            {
+                receivedData += sp.ReadExisting();
+                int frameEnd = receivedData.LastIndexOfAny(new[] { '\r', '\n' });
+                if (frameEnd < 0)
+                    return;
+                string indata = receivedData.Substring(0, frameEnd);
+                receivedData = receivedData.Substring(frameEnd + 1);
+                ProcessWeightChange(indata);
+            }
         }
 
         private void ReadInitialWeight()
@@ -88,15 +99,13 @@ namespace SydeZo.FieldConnect
 
             try
             {
-                // The weight is taken as five characters starting two before the first '.', so a
-                // reading like "12.34" fits; a reply without '.' gives a start of -3 and Substring
-                // throws.
-                int startPoint = changedWeight.IndexOf(".") - 2;
-                string extractedWeight = 0.ToString();
+                // The weight is taken as five characters of the trimmed reply starting two before
+                // the first '.', so a reading like "12.34" fits; a reply without '.' gives a start
+                // of -3 and Substring throws, which leaves nothing to parse.
+                int startPoint = changedWeight.Trim().IndexOf(".") - 2;
+                string extractedWeight = string.Empty;
                 try
                 {
-                    // Substring indexes the trimmed string while startPoint was found in the
-                    // untrimmed one, so leading whitespace shifts the window.
                     extractedWeight = changedWeight.Trim().Substring(startPoint, 5);
                 }
                 catch (Exception ex)
@@ -122,10 +131,11 @@ namespace SydeZo.FieldConnect
         {
 
             var scaleData = new ScaleData();
-            // A sum, not a unique id: at 14:00 on 15.06.2024 it gives 2024 + 6 + 15 + 140 = 2185,
-            // and other hours and days can give the same number.
-            scaleData.VorgangsNummer = DateTime.Now.Year + DateTime.Now.Month + DateTime.Now.Day + DateTime.Now.Hour * 10;
-            scaleData.CurrentWeight = CurrentWeight;
+            // The scale sends no transaction number, so the seconds since 2000 give one that
+            // differs for each weighing a second or more apart.
+            scaleData.VorgangsNummer = (int)(DateTime.Now - new DateTime(2000, 1, 1)).TotalSeconds;
+            lock (weightLock)
+                scaleData.CurrentWeight = CurrentWeight;
             return scaleData;
         }
 

@@ -54,6 +54,10 @@ namespace SydeZo.FieldConnect
                             Log.Information("Attempting to read data from Scale : " + IPAddress);
                             using (NetworkStream stream = tcpClient.GetStream())
                             {
+                                // A scale that takes the command but never answers fails the
+                                // attempt after five seconds instead of blocking the read.
+                                stream.ReadTimeout = 5000;
+
                                 // Convert the data to be sent into a byte array using UTF-8 encoding
                                 byte[] dataToSend = Encoding.UTF8.GetBytes(this.WeightCommand);
 
@@ -96,10 +100,9 @@ namespace SydeZo.FieldConnect
                         //Get Weight
                         var weight = fineTuneData.Substring(fineTuneData.LastIndexOf(";") + 1);
                         Log.Information("Final Data data:" + weight);
-                        // decimal.Parse uses the current culture, so the weight format must match
-                        // the machine's decimal separator; a failure is caught and counts as a
-                        // failed attempt.
-                        scaleData.CurrentWeight = decimal.Parse(weight);
+                        // The scale writes '.' as its decimal separator whatever the machine's
+                        // culture; a failure is caught and counts as a failed attempt.
+                        scaleData.CurrentWeight = decimal.Parse(weight, System.Globalization.CultureInfo.InvariantCulture);
 
                         if (scaleData.DataFromScale.Length > 0)
                         {

@@ -1,4 +1,7 @@
 using System.Diagnostics;
+using System.Globalization;
+using System.Net;
+using System.Net.Sockets;
 using StbImageSharp;
 using SydeZo.FieldConnect;
 using SydeZo.FieldConnect.Model;
@@ -20,24 +23,47 @@ namespace SydeZo.Tests
         }
 
         [Fact]
-        public void WeighBridge_ReadsWeightAndTransactionNumber()
+        public void WeighBridge_ReadsWeightAndTransactionNumber_InAnyCulture()
         {
             var weighBridge = new WeighBridgeAccess("127.0.0.1", _server.WeighBridgePort, "<FP0>");
+            var culture = CultureInfo.CurrentCulture;
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            ScaleData first, second;
+            try
+            {
+                first = weighBridge.ReadScaleData();
+                second = weighBridge.ReadScaleData();
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
 
-            var first = weighBridge.ReadScaleData();
-            var second = weighBridge.ReadScaleData();
-
-            Assert.InRange(first.CurrentWeight, 28000m, 31999m);
+            Assert.InRange(first.CurrentWeight, 28m, 31.999m);
             Assert.Contains(";" + first.VorgangsNummer.ToString().PadLeft(10) + ";", first.DataFromScale);
             Assert.True(second.VorgangsNummer > first.VorgangsNummer);
         }
 
         [Fact]
-        public void WeighBridge_WithNoDevice_GivesNoWeight()
+        public void WeighBridge_WithNoDeviceOrNoAnswer_GivesNoWeight()
         {
             var scaleData = new WeighBridgeAccess("127.0.0.1", 1, "<FP0>").ReadScaleData();
 
             Assert.Equal((0m, 0), (scaleData.CurrentWeight, scaleData.VorgangsNummer));
+
+            // A device that takes the connection and the command but never answers.
+            var silentDevice = new TcpListener(IPAddress.Loopback, 0);
+            silentDevice.Start();
+            try
+            {
+                var read = Task.Run(() => new WeighBridgeAccess("127.0.0.1", ((IPEndPoint)silentDevice.LocalEndpoint).Port, "<FP0>").ReadScaleData());
+                Assert.True(read.Wait(TimeSpan.FromSeconds(40)));
+                Assert.Equal((0m, 0), (read.Result.CurrentWeight, read.Result.VorgangsNummer));
+            }
+            finally
+            {
+                silentDevice.Stop();
+            }
         }
 
         [Fact]
@@ -88,6 +114,20 @@ namespace SydeZo.Tests
                 File.WriteAllText(port + "-feed", "29.47 t\r\n");
 
                 Assert.True(StandInServer.WaitFor(() => serialScale.ReadScaleData().CurrentWeight == 29.47m, 10));
+
+                // A frame in two pieces, a frame with leading blanks, then a line with no weight.
+                File.WriteAllText(port + "-feed", "31.");
+                Thread.Sleep(500);
+                File.WriteAllText(port + "-feed", "07 t\r\n");
+                Assert.True(StandInServer.WaitFor(() => serialScale.ReadScaleData().CurrentWeight == 31.07m, 10));
+                File.WriteAllText(port + "-feed", "  28.93 t\r\n");
+                Assert.True(StandInServer.WaitFor(() => serialScale.ReadScaleData().CurrentWeight == 28.93m, 10));
+                var first = serialScale.ReadScaleData();
+                File.WriteAllText(port + "-feed", "t\r\n");
+                Thread.Sleep(1100);
+                var second = serialScale.ReadScaleData();
+                Assert.Equal(28.93m, second.CurrentWeight);
+                Assert.NotEqual(first.VorgangsNummer, second.VorgangsNummer);
             }
             finally
             {

@@ -22,12 +22,13 @@ namespace SydeZoServer
 
         /// <summary>
         /// Reading as the weighbridge sends it: STX, transaction number, date, time, two status
-        /// fields, tare, unit and the weight as the last field before the closing ';'.
+        /// fields, tare, unit (t) and the weight with three decimals as the last field before the
+        /// closing ';'.
         /// </summary>
         public static string WeighBridgeReading()
         {
             var now = DateTime.Now;
-            return $" \u0002;{Interlocked.Increment(ref _vorgangsNumber),10};{now:dd.MM.yyyy};{now:HH:mm:ss};1;1;{0,8};kg;{_random.Next(28000, 32000),8};\r\n";
+            return FormattableString.Invariant($" \u0002;{Interlocked.Increment(ref _vorgangsNumber),10};{now:dd.MM.yyyy};{now:HH:mm:ss};1;1;{0,8};t ;{_random.Next(28000, 32000) / 1000m,8:0.000};\r\n");
         }
 
         /// <summary>
