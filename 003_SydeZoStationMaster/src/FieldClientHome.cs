@@ -23,7 +23,8 @@ namespace SydeZo.StationMaster
         #region Clients
         /// <summary>
         /// Only one child process is tracked per form. While one is held, another click starts
-        /// nothing, even if that process has already exited.
+        /// nothing, even if that process has already exited; a process that failed to start is not
+        /// kept.
         /// </summary>
         private void StartClient_Click(object sender, EventArgs e)
         {
@@ -44,6 +45,8 @@ namespace SydeZo.StationMaster
             }
             catch (System.Exception ex)
             {
+                sydeZoClientClient?.Dispose();
+                sydeZoClientClient = null;
                 MessageBox.Show(ex.Message, this.Text);
             }
         }

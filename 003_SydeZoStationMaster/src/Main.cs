@@ -22,7 +22,8 @@ namespace SydeZo.StationMaster
         #region Clients
         /// <summary>
         /// The same single-process guard applies here, but these buttons are never enabled or
-        /// disabled. Repeated start clicks are ignored while a process is tracked.
+        /// disabled. Repeated start clicks are ignored while a process is tracked; a process that
+        /// failed to start is not kept.
         /// </summary>
         private void btnStartClient_Click(object sender, EventArgs e)
         {
@@ -37,6 +38,8 @@ namespace SydeZo.StationMaster
             }
             catch (System.Exception ex)
             {
+                sydeZoClientClient?.Dispose();
+                sydeZoClientClient = null;
                 MessageBox.Show(ex.Message, this.Text);
             }
         }

@@ -63,7 +63,7 @@ namespace SydeZo.StationMaster
             {
                 // Verb "print" only works with UseShellExecute true. The shell then prints through
                 // whichever application is registered for the file type, with its window hidden.
-                var proc = new Process
+                using var proc = new Process
                 {
                     StartInfo = new ProcessStartInfo
                     {

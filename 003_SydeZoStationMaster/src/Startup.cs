@@ -48,8 +48,8 @@ namespace SydeZo.StationMaster
             InitializeComponent();
         }
         /// <summary>
-        /// Validating the stored URL here can switch away from the settings tab chosen just above,
-        /// since it selects a tab whether the check passes or fails.
+        /// Validating the stored URL here selects a tab whether the check passes or fails, so the
+        /// settings tab is selected again afterwards when ShowSettings asks for it.
         /// </summary>
         private void Startup_Load(object sender, EventArgs e)
         {
@@ -69,7 +69,8 @@ namespace SydeZo.StationMaster
                 {
                     txtApiUrl.Text = SydeZoUser.ApiUrl;
                     txtStationKey.Text = SydeZoUser.StationKey;
-                    ValidateApiUrl();
+                    if (ValidateApiUrl() && ShowSettings)
+                        tabMain.SelectedTab = tabMain.TabPages["tabPageSettings"];
                 }
                 if (SydeZoUser.UserName != "")
                 {

@@ -103,9 +103,9 @@ namespace SydeZo.StationMaster.ViewModels
                 {
                     CleaningMethods = sydeZoApiAccess.GetCleaningMethods(accessToken).GetAwaiter().GetResult();
                 }
-                // A placeholder with Id 0 is inserted on every run, so reloading with an already
-                // populated list adds another placeholder at the front.
-                CleaningMethods.Insert(0, new CleaningMethodDTO() { MethodName = "--Wählen--", Id = 0 });
+                // A placeholder with Id 0 goes at the front once; a reload finds it there.
+                if (!CleaningMethods.Any(c => c.Id == 0))
+                    CleaningMethods.Insert(0, new CleaningMethodDTO() { MethodName = "--Wählen--", Id = 0 });
                 if (CleaningMethods.Count > 0)
                 {
                     // If no method matches the voucher's CleaningMethodId, the placeholder at

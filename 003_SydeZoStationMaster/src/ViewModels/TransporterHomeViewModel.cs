@@ -216,9 +216,8 @@ namespace SydeZo.StationMaster.ViewModels
             try
             {
                 await hubConnection.StartAsync();
-                // Joining the station-key group is what routes this station's notifications here;
-                // it is not awaited.
-                hubConnection.InvokeAsync("AddToGroup", SydeZoUser.StationKey);
+                // Joining the station-key group is what routes this station's notifications here.
+                await hubConnection.InvokeAsync("AddToGroup", SydeZoUser.StationKey);
                 Log.Information("Added to Group " + SydeZoUser.StationKey);
             }
             catch (Exception)
