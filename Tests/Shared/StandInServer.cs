@@ -18,7 +18,7 @@ namespace SydeZo.Tests
     /// </summary>
     public sealed class StandInServer : IDisposable
     {
-        private readonly Process _process;
+        private Process _process;
         private readonly StringBuilder _output = new StringBuilder();
 
         public StandInServer()
@@ -26,6 +26,22 @@ namespace SydeZo.Tests
             WeighBridgePort = FreePort();
             PlcScalePort = FreePort();
             ApiUrl = "http://127.0.0.1:" + FreePort();
+            Start();
+        }
+
+        /// <summary>
+        /// Kills the stand-in and starts it again on the same ports, as when the server restarts.
+        /// </summary>
+        public void Restart()
+        {
+            _process.Kill();
+            _process.WaitForExit();
+            _process.Dispose();
+            Start();
+        }
+
+        private void Start()
+        {
             var serverDll = new[] { "Debug", "Release" }
                 .Select(configuration => Path.Combine(RepositoryRoot, "stubs", "SydeZoServer", "bin", configuration, "net10.0", "SydeZoServer.dll"))
                 .Where(File.Exists).OrderBy(File.GetLastWriteTime).Last();

@@ -21,7 +21,7 @@ namespace SydeZo.Tests
         }
 
         [Fact]
-        public void FieldConnect_RefreshesItsToken_PostsTheCapturedWeight_AndShutsDownWhenAsked()
+        public void FieldConnect_RefreshesItsToken_PostsTheCapturedWeight_ReconnectsOnce_AndShutsDownWhenAsked()
         {
             var configHome = Directory.CreateTempSubdirectory("sydezo-fieldconnect").FullName;
             Directory.CreateDirectory(Path.Combine(configHome, "SydeZo"));
@@ -38,6 +38,16 @@ namespace SydeZo.Tests
                 Assert.True(StandInServer.WaitFor(() => _server.Output.Contains("ScaleData 101 from station SIM-2"), 20), _server.Output);
                 var weight = Regex.Match(_server.Output, @"ScaleData 101 from station SIM-2: weight (\d+)").Groups[1].Value;
                 Assert.InRange(int.Parse(weight), 28000, 31999);
+
+                // A restarted server: the client joins its group again, starts the connection only
+                // once, and keeps taking captures.
+                _server.Restart();
+                Assert.True(StandInServer.WaitFor(() => Regex.Matches(Read(output), "Added to Group SIM-2").Count >= 2, 30), Read(output));
+                _server.Send("SIM-2", "CaptureScaleData", "[102, 7, 3, 21, false]");
+                Assert.True(StandInServer.WaitFor(() => _server.Output.Contains("ScaleData 102 from station SIM-2"), 20), _server.Output);
+                // A second start of the running connection fails, and used to be retried every five
+                // seconds for good; one such failure may come from a start made during another.
+                Assert.False(StandInServer.WaitFor(() => Regex.Matches(AfterLastJoin(output), "cannot be started").Count > 1, 12), Read(output));
 
                 _server.Send("SIM-2", "ShutDownClient", "[\"now\"]");
                 Assert.True(fieldConnect.WaitForExit(10000));
@@ -74,6 +84,12 @@ namespace SydeZo.Tests
             process.Start();
             process.BeginOutputReadLine();
             return process;
+        }
+
+        private static string AfterLastJoin(StringBuilder output)
+        {
+            var text = Read(output);
+            return text.Substring(text.LastIndexOf("Added to Group"));
         }
 
         private static string Read(StringBuilder output)
