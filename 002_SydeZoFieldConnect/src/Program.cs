@@ -422,7 +422,7 @@ namespace SydeZo.FieldConnect
             });
 
             // This is a second Closed handler; with the one registered in Main, a lost connection
-            // fires both, and both start a reconnect attempt.
+            // fires both, and both call TryConnecting, which starts the connection once.
             connection.Closed += async (error) =>
             {
                 try
