@@ -73,31 +73,31 @@ namespace SydeZo.FieldConnect
         public string GetImage2()
         {
             string imageString = "";
-            Mat? _mat = null;
-            VideoCapture? _capture=null;
+            Mat? mat = null;
+            VideoCapture? capture=null;
 
             try
             {
                 try
                 {
-                    using (_capture = new VideoCapture(this._cameraUrl))
+                    using (capture = new VideoCapture(this._cameraUrl))
                     {
-                        _capture.Start();
+                        capture.Start();
                         Thread.Sleep(1000);
-                        using (_mat = new Mat())
+                        using (mat = new Mat())
                         {
-                            _capture.Retrieve(_mat, 0);
+                            capture.Retrieve(mat, 0);
                             Thread.Sleep(1000);
-                            _mat = _capture.QueryFrame();
+                            mat = capture.QueryFrame();
                             Thread.Sleep(1000);
-                            if (_mat != null)
+                            if (mat != null)
                             {
-                                using (_mat)
+                                using (mat)
                                 {
                                     try
                                     {
                                         // The 95 is the JPEG quality on the 0–100 scale.
-                                        var dataObject = _mat.ToImage<Bgr, Byte>().ToJpegData(95);
+                                        var dataObject = mat.ToImage<Bgr, Byte>().ToJpegData(95);
                                         if (dataObject != null)
                                         {
                                             imageString = Convert.ToBase64String(dataObject);
@@ -116,7 +116,7 @@ namespace SydeZo.FieldConnect
                                 Log.Error("Image matrix captured was null");
                             }
                         }
-                        _capture.Stop();
+                        capture.Stop();
                     }
                 }
                 catch (Exception ex)
@@ -128,8 +128,8 @@ namespace SydeZo.FieldConnect
             finally
             {
                 // The outer finally disposes again in case an exception skipped the using blocks.
-                _mat?.Dispose();
-                _capture?.Dispose();
+                mat?.Dispose();
+                capture?.Dispose();
             }
             return imageString;
         }

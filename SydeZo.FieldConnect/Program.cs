@@ -469,7 +469,7 @@ namespace SydeZo.FieldConnect
                     // Console.ReadLine blocks this thread so Main does not reach its finally
                     // block while the hub and timers are live; once a line is entered, Main
                     // returns, the log is flushed and closed, and the process ends.
-                    var consoleInput = Console.ReadLine();
+                    Console.ReadLine();
                 }
             }
             catch (Exception ex)
@@ -605,7 +605,7 @@ namespace SydeZo.FieldConnect
                 {
 
                 }
-                Log.Information("ScaleDataNotification : " + JsonSerializer.Serialize<ScaleDataNotificationDTO>(scaleDataNotification));
+                Log.Information("ScaleDataNotification : " + JsonSerializer.Serialize(scaleDataNotification));
                 // A VorgangsNummer of 0 means no weight was read (see the defaults in
                 // ReadScaleData), so it is not recorded as posted.
                 if (scaleData.VorgangsNummer != 0)
@@ -756,18 +756,15 @@ namespace SydeZo.FieldConnect
 
         private static async Task<string> RetryFrontCamera()
         {
-            string vehicleFrontImage = string.Empty;
-
             // An empty string counts as a failure and triggers up to three retries, with waits of
             // 1, 2 and 4 seconds (2^n / 2), so about 7 seconds in all before an empty image is
             // returned.
-            var scaleRetryPolicy = Policy
+            var cameraRetryPolicy = Policy
                .HandleResult<string>(result => result == string.Empty)
                .WaitAndRetryAsync(3,
                 retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt) / 2));
 
-            vehicleFrontImage = await scaleRetryPolicy.ExecuteAsync(() => ReadFrontCamera());
-            return vehicleFrontImage;
+            return await cameraRetryPolicy.ExecuteAsync(() => ReadFrontCamera());
         }
 
         private static async Task<string> ReadBackCamera()
@@ -796,21 +793,18 @@ namespace SydeZo.FieldConnect
 
         private static async Task<string> RetryBackCamera()
         {
-            string vehicleFrontImage = string.Empty;
-
-            var scaleRetryPolicy = Policy
+            var cameraRetryPolicy = Policy
                .HandleResult<string>(result => result == string.Empty)
                .WaitAndRetryAsync(3,
                 retryAttempt => TimeSpan.FromSeconds(Math.Pow(2, retryAttempt) / 2));
 
-            vehicleFrontImage = await scaleRetryPolicy.ExecuteAsync(() => ReadBackCamera());
-            return vehicleFrontImage;
+            return await cameraRetryPolicy.ExecuteAsync(() => ReadBackCamera());
         }
 
         private static void GetIPAddress()
         {
-            string? HostName = Dns.GetHostName();
-            IPHostEntry? host = Dns.GetHostEntry(HostName);
+            string? hostName = Dns.GetHostName();
+            IPHostEntry? host = Dns.GetHostEntry(hostName);
             IPAddress[] ipaddress = host.AddressList;
 
             for (int i = 0; i < ipaddress.Length; i++)
@@ -820,7 +814,7 @@ namespace SydeZo.FieldConnect
                 if (ipaddress[i].AddressFamily.ToString() == "InterNetwork") _ipAddress = ipaddress[i].ToString();
             }
 
-            Log.Information($"Local Machine's Host Name: {HostName}, IPAddress: {_ipAddress}");
+            Log.Information($"Local Machine's Host Name: {hostName}, IPAddress: {_ipAddress}");
         }
     }
 }

@@ -13,23 +13,23 @@ namespace SydeZo.FieldConnect
         /// <summary>
         /// Always returns true; the name is only stored.
         /// </summary>
-        public bool InitializeScale(string Name)
+        public bool InitializeScale(string name)
         {
-            _name = Name;
+            _name = name;
             return true;
         }
 
         public ScaleData ReadScaleData(int typeId)
         {
-            var list = new ScaleData();
+            var scaleData = new ScaleData();
             // Type ids below 3, including zero and negatives, get 28000 to 31999, since
             // Random.Next excludes its upper bound.
             if (typeId < 3)
-                list.CurrentWeight = random.Next(28000, 32000);
+                scaleData.CurrentWeight = random.Next(28000, 32000);
             else
-                list.CurrentWeight = random.Next(3000, 4000);
-            list.VorgangsNummer = random.Next(15000, 20000);
-            return list;
+                scaleData.CurrentWeight = random.Next(3000, 4000);
+            scaleData.VorgangsNummer = random.Next(15000, 20000);
+            return scaleData;
         }
     }
 }

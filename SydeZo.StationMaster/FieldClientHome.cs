@@ -11,10 +11,10 @@ namespace SydeZo.StationMaster
     public partial class FieldClientHome : Form
     {
         #region Properties and Fields
-        private Process? sydeZoClientClient;
+        private Process? clientProcess;
         private SydeZoUser sydeZoUser { get; set; }
         #endregion
-        #region cctor
+        #region ctor
         public FieldClientHome()
         {
             InitializeComponent();
@@ -30,11 +30,11 @@ namespace SydeZo.StationMaster
         {
             try
             {
-                if (sydeZoClientClient == null)
+                if (clientProcess == null)
                 {
-                    sydeZoClientClient = new Process();
-                    sydeZoClientClient.StartInfo.FileName = System.AppDomain.CurrentDomain.BaseDirectory + "SydeZo.FieldConnect.exe";
-                    sydeZoClientClient.Start();
+                    clientProcess = new Process();
+                    clientProcess.StartInfo.FileName = System.AppDomain.CurrentDomain.BaseDirectory + "SydeZo.FieldConnect.exe";
+                    clientProcess.Start();
                 }
                 // The buttons switch even when no new process was started. Settings stays disabled
                 // until the client is stopped.
@@ -45,8 +45,8 @@ namespace SydeZo.StationMaster
             }
             catch (System.Exception ex)
             {
-                sydeZoClientClient?.Dispose();
-                sydeZoClientClient = null;
+                clientProcess?.Dispose();
+                clientProcess = null;
                 MessageBox.Show(ex.Message, this.Text);
             }
         }
@@ -72,10 +72,10 @@ namespace SydeZo.StationMaster
         /// </summary>
         private void StopClient()
         {
-            if (sydeZoClientClient?.HasExited == false)
-                sydeZoClientClient?.Kill();
-            sydeZoClientClient?.Dispose();
-            sydeZoClientClient = null;
+            if (clientProcess?.HasExited == false)
+                clientProcess?.Kill();
+            clientProcess?.Dispose();
+            clientProcess = null;
         }
         #endregion
         /// <summary>
@@ -106,10 +106,10 @@ namespace SydeZo.StationMaster
         /// </summary>
         private void btnSettings_Click(object sender, EventArgs e)
         {
-            AdminPassword objConnectSetting = new AdminPassword();
-            objConnectSetting.SydeZoUser = sydeZoUser;
+            AdminPassword adminPassword = new AdminPassword();
+            adminPassword.SydeZoUser = sydeZoUser;
             this.Hide();
-            objConnectSetting.ShowDialog();
+            adminPassword.ShowDialog();
             this.Close();
         } 
 

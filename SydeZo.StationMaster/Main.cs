@@ -7,9 +7,9 @@ namespace SydeZo.StationMaster
     public partial class Main : Form
     {
         #region Properties and Fields
-        private Process? sydeZoClientClient;
+        private Process? clientProcess;
         #endregion
-        #region cctor
+        #region ctor
         public Main()
         {
             InitializeComponent();
@@ -29,17 +29,17 @@ namespace SydeZo.StationMaster
         {
             try
             {
-                if (sydeZoClientClient == null)
+                if (clientProcess == null)
                 {
-                    sydeZoClientClient = new Process();
-                    sydeZoClientClient.StartInfo.FileName = System.AppDomain.CurrentDomain.BaseDirectory + "SydeZo.ClientConnect.exe";
-                    sydeZoClientClient.Start();
+                    clientProcess = new Process();
+                    clientProcess.StartInfo.FileName = System.AppDomain.CurrentDomain.BaseDirectory + "SydeZo.ClientConnect.exe";
+                    clientProcess.Start();
                 }
             }
             catch (System.Exception ex)
             {
-                sydeZoClientClient?.Dispose();
-                sydeZoClientClient = null;
+                clientProcess?.Dispose();
+                clientProcess = null;
                 MessageBox.Show(ex.Message, this.Text);
             }
         }
@@ -60,10 +60,10 @@ namespace SydeZo.StationMaster
         /// </summary>
         private void StopClient()
         {
-            if (sydeZoClientClient?.HasExited == false)
-                sydeZoClientClient?.Kill();
-            sydeZoClientClient?.Dispose();
-            sydeZoClientClient = null;
+            if (clientProcess?.HasExited == false)
+                clientProcess?.Kill();
+            clientProcess?.Dispose();
+            clientProcess = null;
         }
         #endregion
     }

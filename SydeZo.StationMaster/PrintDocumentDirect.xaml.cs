@@ -26,7 +26,7 @@ namespace SydeZo.StationMaster
         public bool IsLineItem { get; set; }
         #endregion
 
-        #region cctor
+        #region ctor
         public PrintDocumentDirect()
         {
             InitializeComponent();

@@ -133,13 +133,13 @@ namespace SydeZo.StationMaster.ViewModels
 
                     System.Windows.Application.Current.Dispatcher.Invoke(() =>
                     {
-                    var operatorSignature = new OperatorSignPad()
+                    var operatorSignPad = new OperatorSignPad()
                     {
                         VoucherTransporter = voucherTransporter,
                         WindowState = WindowState.Maximized,
                         Topmost = true
                     };
-                    operatorSignature.ShowDialog();
+                    operatorSignPad.ShowDialog();
                     });
                 });
 
@@ -150,7 +150,7 @@ namespace SydeZo.StationMaster.ViewModels
                     Log.Information("PrintOnStation hub method has been invoked.");
                     System.Windows.Application.Current.Dispatcher.Invoke(() =>
                     {
-                    var printPreview = new PrintDocumentDirect()
+                    var printDocument = new PrintDocumentDirect()
                     {
                         VoucherId = voucherid,
                         PrintType = type,
@@ -159,7 +159,7 @@ namespace SydeZo.StationMaster.ViewModels
                         IsLineItem = isLineItem,
                         VoucherProductId = vproductid
                     };
-                    printPreview.ShowDialog();
+                    printDocument.ShowDialog();
                     });
                 });
             }
