@@ -10,7 +10,7 @@ namespace SydeZo.FieldConnect
         public string WeightCommand { get; set; }
         public int PortNumber {  get; set; }
 
-        Random random = new System.Random();
+        Random random = new Random();
 
         public ContinousScalePLCAccess(string ipAddress,int portnumber, string weightCommand)
         {
@@ -94,7 +94,7 @@ namespace SydeZo.FieldConnect
                     // characters from index 23.
                     string weightData = data.Substring(23);
                     Log.Information("Final Data data:" + weightData);
-                    string weightValue = weightData.Substring(0,(12));
+                    string weightValue = weightData.Substring(0, 12);
                     Log.Information("Final Data data:" + weightValue);
                     // The comma is dropped, not treated as a decimal point, so "+0000465,712"
                     // parses as 465712.

@@ -51,10 +51,6 @@ namespace SydeZo.FieldConnect
                     Log.Fatal(reply.Status.ToString());
                     online = false;
                 }
-                reply = null;
-                // Dispose of the Ping object
-                pingSender.Dispose();
-                
                 return online;
             }
             catch (Exception)

@@ -1,4 +1,5 @@
 using System.Net;
+using System.Net.Sockets;
 using System.Text.Json;
 using Microsoft.AspNetCore.SignalR.Client;
 using Microsoft.Extensions.Configuration;
@@ -313,13 +314,13 @@ namespace SydeZo.FieldConnect
             {
                 try
                 {
-                    var cameraPosition = equipment.EquipmentProperties.FirstOrDefault(p => p.Name == "CAMERA_POSITION");
+                    var cameraPosition = equipment.EquipmentProperties.FirstOrDefault(p => p.Name == EquipmentPropertyParams.CAMERA_POSITION);
                     if (cameraPosition != null)
                     {
-                        var url = equipment.EquipmentProperties.FirstOrDefault(p => p.Name == "CAMERA_URL");
+                        var url = equipment.EquipmentProperties.FirstOrDefault(p => p.Name == EquipmentPropertyParams.CAMERA_URL);
                         // When CAMERA_URL is missing, FirstOrDefault returns null and the camera is
                         // not set up, with the missing-URL message below.
-                        if (url?.Value != null && cameraPosition.Value == "CAMERA_POSITION_FRONT")
+                        if (url?.Value != null && cameraPosition.Value == EquipmentPropertyParams.CAMERA_POSITION_FRONT)
                         {
                             _frontCameraUrl = url.Value;
                             // Front and back cameras each keep one instance; a second camera
@@ -338,7 +339,7 @@ namespace SydeZo.FieldConnect
                                 Log.Fatal($"Failed to initialize Front camera with equipment {equipment.Name}");
                             }
                         }
-                        else if (url?.Value != null && cameraPosition.Value == "CAMERA_POSITION_BACK")
+                        else if (url?.Value != null && cameraPosition.Value == EquipmentPropertyParams.CAMERA_POSITION_BACK)
                         {
                             _backCameraUrl = url.Value;
                             _backCameraAccess = new CameraAccess(_backCameraUrl, false);
@@ -811,7 +812,7 @@ namespace SydeZo.FieldConnect
             {
                 // Of several IPv4 addresses the last one listed wins; if there is none, _ipAddress
                 // stays null and the heartbeat sends null.
-                if (ipaddress[i].AddressFamily.ToString() == "InterNetwork") _ipAddress = ipaddress[i].ToString();
+                if (ipaddress[i].AddressFamily == AddressFamily.InterNetwork) _ipAddress = ipaddress[i].ToString();
             }
 
             Log.Information($"Local Machine's Host Name: {hostName}, IPAddress: {_ipAddress}");

@@ -1,9 +1,6 @@
 using SydeZo.FieldConnect.Model;
 using System;
 using System.IO.Ports;
-using System.Net.NetworkInformation;
-using System.Net.Sockets;
-using Ping = System.Net.NetworkInformation.Ping;
 
 
 namespace SydeZo.FieldConnect
@@ -55,9 +52,6 @@ namespace SydeZo.FieldConnect
                 if(weighBridgeSerialPort != null && weighBridgeSerialPort.IsOpen)
                     weighBridgeSerialPort.Close();
                 return false;
-            }
-            finally
-            {
             }
             return true;
         }

@@ -33,7 +33,7 @@ namespace SydeZo.StationMaster
                 if (clientProcess == null)
                 {
                     clientProcess = new Process();
-                    clientProcess.StartInfo.FileName = System.AppDomain.CurrentDomain.BaseDirectory + "SydeZo.FieldConnect.exe";
+                    clientProcess.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "SydeZo.FieldConnect.exe";
                     clientProcess.Start();
                 }
                 // The buttons switch even when no new process was started. Settings stays disabled

@@ -32,7 +32,7 @@ namespace SydeZo.StationMaster
                 if (clientProcess == null)
                 {
                     clientProcess = new Process();
-                    clientProcess.StartInfo.FileName = System.AppDomain.CurrentDomain.BaseDirectory + "SydeZo.ClientConnect.exe";
+                    clientProcess.StartInfo.FileName = AppDomain.CurrentDomain.BaseDirectory + "SydeZo.ClientConnect.exe";
                     clientProcess.Start();
                 }
             }

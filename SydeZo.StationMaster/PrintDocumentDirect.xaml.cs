@@ -59,7 +59,7 @@ namespace SydeZo.StationMaster
         private void Print(string path)
         {
             // A missing file does nothing and shows no message.
-            if (System.IO.File.Exists(path))
+            if (File.Exists(path))
             {
                 // Verb "print" only works with UseShellExecute true. The shell then prints through
                 // whichever application is registered for the file type, with its window hidden.

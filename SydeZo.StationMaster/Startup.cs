@@ -154,7 +154,7 @@ namespace SydeZo.StationMaster
             else
             {
                 // Replaces the whole user object, so any stored user name is dropped from it.
-                SydeZoUser = new SydeZoUser { ApiUrl = $"{txtApiUrl.Text.Trim()}", StationKey = txtStationKey.Text.Trim() };
+                SydeZoUser = new SydeZoUser { ApiUrl = txtApiUrl.Text.Trim(), StationKey = txtStationKey.Text.Trim() };
                 ValidateApiUrl();
                 // Runs even when the URL check failed, so two messages may appear.
                 ValidateStationKey();
@@ -209,7 +209,7 @@ namespace SydeZo.StationMaster
         [MethodImpl(MethodImplOptions.NoInlining)]
         private void CreateTransporterHome()
         {
-            var Transporter = new TransporterHome(SydeZoUser);
+            new TransporterHome(SydeZoUser);
         }
 
         private void Startup_FormClosed(object sender, FormClosedEventArgs e)

@@ -61,7 +61,7 @@ namespace SydeZo.StationMaster.ViewModels
             {
                 var sydeZoApiAccess = new SydeZoApiAccess(AppGlobal.SydeZoUser.ApiUrl);
                 sydeZoApiAccess.StationKey = AppGlobal.SydeZoUser.StationKey;
-                var accessToken = new ApiClient.Authorization.AccessToken() { Token = SydeZo.StationMaster.AppGlobal.SydeZoUser.Token };
+                var accessToken = new ApiClient.Authorization.AccessToken() { Token = AppGlobal.SydeZoUser.Token };
                 var apiActionResult = sydeZoApiAccess.PostOperatorSignature(accessToken, VoucherTransporter).GetAwaiter().GetResult();
                 if (apiActionResult.IsOK)
                 {

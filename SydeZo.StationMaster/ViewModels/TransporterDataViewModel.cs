@@ -93,7 +93,7 @@ namespace SydeZo.StationMaster.ViewModels
             try
             {
                 SydeZoApiAccess sydeZoApiAccess = new SydeZoApiAccess(AppGlobal.SydeZoUser.ApiUrl);
-                var accessToken = new AccessToken() { Token = SydeZo.StationMaster.AppGlobal.SydeZoUser.Token };
+                var accessToken = new AccessToken() { Token = AppGlobal.SydeZoUser.Token };
 
                 //
                 // Note that on first entry or when the view is reloaded if the cleaning method lookup
@@ -137,7 +137,7 @@ namespace SydeZo.StationMaster.ViewModels
                 VoucherTransporter.CleaningMethodId = CleaningMethodSelected.Id;
                 var sydeZoApiAccess = new SydeZoApiAccess(AppGlobal.SydeZoUser.ApiUrl);
                 sydeZoApiAccess.StationKey = AppGlobal.SydeZoUser.StationKey;
-                var accessToken = new AccessToken() { Token = SydeZo.StationMaster.AppGlobal.SydeZoUser.Token };
+                var accessToken = new AccessToken() { Token = AppGlobal.SydeZoUser.Token };
                 var apiActionResult = sydeZoApiAccess.PostTransporterData(accessToken, VoucherTransporter).GetAwaiter().GetResult();
                 if (apiActionResult.IsOK)
                 {

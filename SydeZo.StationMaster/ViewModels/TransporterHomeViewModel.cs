@@ -280,7 +280,7 @@ namespace SydeZo.StationMaster.ViewModels
             for (int i = 0; i < addr.Length; i++)
             {
 
-                if (addr[i].AddressFamily.ToString() == "InterNetwork")
+                if (addr[i].AddressFamily == AddressFamily.InterNetwork)
                     ipAddress = addr[i].ToString();
 
             }
